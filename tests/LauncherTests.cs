@@ -84,4 +84,60 @@ public class LauncherTests : IDisposable
         Assert.False(launcher.Button_Games.activeSelf);
         Assert.False(launcher.New_Versione_Mex.activeSelf);
     }
+
+    // The update's first step: a copy in VelraRix/temp, started.
+    void DownloadNewVersion(string version)
+    {
+        Publish(version);
+        Assert.Contains("Quit", Start("DownloadNewVersion"));
+        Assert.True(launcher.Loading.gameObject.activeSelf);
+        Assert.True(launcher.Loading.rotation.value.Z < 0);
+        Assert.True(File.Exists(VelraRix + "temp/VelraRix-Test/UnityPlayer.dll"));
+        Assert.True(File.Exists(VelraRix + "temp/VelraRix-Test/RMLauncher_Data/sharedassets0.assets.resS"));
+        Assert.Equal("{\"Version_Launcher\":\"" + version + "\",\"New_Launcher\":true}", File.ReadAllText(Save));
+    }
+
+    // The next start: the real one in VelraRix/RMLauncher, started.
+    void Reinstall()
+    {
+        Assert.Contains("Quit", Start());
+        Assert.True(File.Exists(VelraRix + "RMLauncher/VelraRix-Test/UnityPlayer.dll"));
+        Assert.Contains("\"New_Launcher\":false", File.ReadAllText(Save));
+        Assert.True(launcher.Button_Games.activeSelf);
+    }
+
+    [Fact]
+    public void DownloadNewVersionInstallsACopyInTemp() => DownloadNewVersion("2.0");
+
+    [Fact]
+    public void NextStartReinstalls()
+    {
+        DownloadNewVersion("2.0");
+        Reinstall();
+    }
+
+    [Fact]
+    public void StartAfterCleansUpAndUpdatesAgain()
+    {
+        DownloadNewVersion("2.0");
+        Reinstall();
+        Start();
+        Assert.False(File.Exists(VelraRix + "temp/Launcher.zip"));
+        Assert.False(Directory.Exists(VelraRix + "temp/VelraRix-Test"));
+        Assert.False(File.Exists(VelraRix + "RMLauncher/Launcher.zip"));
+        Assert.True(launcher.Button_Games.activeSelf);
+        DownloadNewVersion("3.0");
+        Reinstall();
+    }
+
+    [Fact]
+    public void MissingArchiveKeepsTheLauncher()
+    {
+        Publish("2.0");
+        File.Delete("release/VelraRix-Test.zip");
+        string output = Start("DownloadNewVersion");
+        Assert.Contains("failed", output);
+        Assert.DoesNotContain("Quit", output);
+        Assert.Contains("\"New_Launcher\":false", File.ReadAllText(Save));
+    }
 }

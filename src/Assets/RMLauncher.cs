@@ -52,7 +52,7 @@ public class RMLauncher : MonoBehaviour
         }
         else
         {
-            if (System.IO.File.Exists(Launcher_Path + "/VelraRix/temp") == true)
+            if (System.IO.File.Exists(Launcher_Path + "/VelraRix/temp/Launcher.zip") == true)
             {
                 System.IO.File.Delete(Launcher_Path + "/VelraRix/temp/Launcher.zip");
                 System.IO.Directory.Delete(Launcher_Path + "/VelraRix/temp/VelraRix-Test", true);
@@ -177,7 +177,7 @@ public class RMLauncher : MonoBehaviour
                 if (New_Download.result == UnityWebRequest.Result.Success)
                 {
                     ZipFile.ExtractToDirectory(Launcher_Path + "/VelraRix/RMLauncher/Launcher.zip", Launcher_Path + "/VelraRix/RMLauncher");
-                    ZipFile.ExtractToDirectory(Launcher_Path + "/VelraRix/RMLauncher/VelraRix-Test/UnityDll.zip", Launcher_Path + "/VelraRix/RMLauncher");
+                    ZipFile.ExtractToDirectory(Launcher_Path + "/VelraRix/RMLauncher/VelraRix-Test/UnityDll.zip", Launcher_Path + "/VelraRix/RMLauncher/VelraRix-Test");
                     ZipFile.ExtractToDirectory(Launcher_Path + "/VelraRix/RMLauncher/VelraRix-Test/RMLauncher_Data/sharedassets0.assets.resS.zip", Launcher_Path + "/VelraRix/RMLauncher/VelraRix-Test/RMLauncher_Data");
 
                     Kb.text = "Current Version";
