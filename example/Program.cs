@@ -28,7 +28,7 @@ public static class Program
         launcher.Launcher_Version = new GameObject("Launcher_Version").AddComponent<Text>();
         launcher.Kb = new GameObject("Kb").AddComponent<Text>();
         launcher.Patcher = new GameObject("Patcher").AddComponent<Slider>();
-        // SaveSystem's C:/Users/Public is a folder of the current one; "./" keeps Mono's Process.Start there too.
+        // The Windows folder C:/Users/Public, as a folder of the current one; "./" keeps Mono's Process.Start there.
         launcher.Launcher_Path = "./C:/Users/Public";
         launcher.Download_Launch_Version = server + "/VelraRix-main.zip";
         launcher.Download_new_Launcher = server + "/VelraRix-Test.zip";

@@ -4,10 +4,11 @@ using System.IO;
 using System.Runtime.CompilerServices;
 using Xunit;
 
-// Each test starts the launcher as example/ does, in a fresh current folder, against stubs/release.
+// Each test starts the launcher as example/ does, in a fresh current folder, against stubs/release,
+// with the launcher's files in a folder of its own.
 public class LauncherTests : IDisposable
 {
-    const string VelraRix = "C:/Users/Public/VelraRix/";
+    const string VelraRix = "Launcher/VelraRix/";
     const string Save = VelraRix + "rzz/player.rzz";
     readonly string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
     RMLauncher launcher;
@@ -31,6 +32,7 @@ public class LauncherTests : IDisposable
         StringWriter output = new StringWriter();
         Console.SetOut(output);
         launcher = Program.BuildScene(server ?? Server);
+        launcher.Launcher_Path = "./Launcher";
         Program.Run(launcher, new StringReader(buttons));
         return output.ToString();
     }
@@ -139,5 +141,9 @@ public class LauncherTests : IDisposable
         Assert.Contains("failed", output);
         Assert.DoesNotContain("Quit", output);
         Assert.Contains("\"New_Launcher\":false", File.ReadAllText(Save));
+        File.WriteAllText("release/VelraRix-Test.zip", "");
+        Start("DownloadNewVersion");
+        Start();
+        Assert.True(launcher.New_Versione_Mex.activeSelf);
     }
 }

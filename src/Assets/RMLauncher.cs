@@ -55,7 +55,10 @@ public class RMLauncher : MonoBehaviour
             if (System.IO.File.Exists(Launcher_Path + "/VelraRix/temp/Launcher.zip") == true)
             {
                 System.IO.File.Delete(Launcher_Path + "/VelraRix/temp/Launcher.zip");
-                System.IO.Directory.Delete(Launcher_Path + "/VelraRix/temp/VelraRix-Test", true);
+                if (System.IO.Directory.Exists(Launcher_Path + "/VelraRix/temp/VelraRix-Test") == true)
+                {
+                    System.IO.Directory.Delete(Launcher_Path + "/VelraRix/temp/VelraRix-Test", true);
+                }
 
                 if (System.IO.File.Exists(Launcher_Path + "/VelraRix/RMLauncher/Launcher.zip") == true)
                 {

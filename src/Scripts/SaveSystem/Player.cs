@@ -30,7 +30,7 @@ public class Player : MonoBehaviour
 
     public void LoadPlayer()
     {
-        PlayerData data = SaveSystem.LoadPlayer();
+        PlayerData data = SaveSystem.LoadPlayer(this);
         Version_Launcher = data.Version_Launcher;
         New_Launcher = data.New_Launcher;
     }

@@ -7,13 +7,13 @@ public class SaveSystem
     {
         PlayerData data = new PlayerData(player);
 
-        File.WriteAllText("C:/Users/Public/VelraRix/rzz/player.rzz", JsonUtility.ToJson(data));
+        File.WriteAllText(player.Target.GetComponent<RMLauncher>().Launcher_Path + "/VelraRix/rzz/player.rzz", JsonUtility.ToJson(data));
     }
 
-    public static PlayerData LoadPlayer()
+    public static PlayerData LoadPlayer(Player player)
     {
 
-        string path = "C:/Users/Public/VelraRix/rzz/player.rzz";
+        string path = player.Target.GetComponent<RMLauncher>().Launcher_Path + "/VelraRix/rzz/player.rzz";
 
         if (File.Exists(path))
         {
